@@ -1,0 +1,8 @@
+namespace OsloBase.OsloSDK
+{
+    public enum ContentType
+    {
+        Source,
+        Destination
+    }
+}
