@@ -52,6 +52,10 @@ namespace OsloBase.Core
         Inserted = 0x0002,
         Deleted = 0x0003,
         Identical = 0x0004,
-        Invalid = 0x0005
+        Invalid = 0x0005,
+        Update = 0x0006,
+        NotFound = 0x0007,
+        Synchronized = 0x0008,
+        Unknown = 0x0009
     }
 }

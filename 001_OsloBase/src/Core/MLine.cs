@@ -3,7 +3,6 @@
  * Content always keeps the full text.
  */
 using System;
-using OsloBase.Interfaces;
 using OsloBase.Core;
 
 namespace OsloBase.Core

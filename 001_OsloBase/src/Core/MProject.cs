@@ -7,7 +7,6 @@
  * Destination set first.
  */
 using System;
-using OsloBase.Interfaces;
 using OsloBase.Core;
 using System.IO;
 

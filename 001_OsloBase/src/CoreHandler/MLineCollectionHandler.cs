@@ -1,5 +1,5 @@
 using System;
-using OsloBase.Core.MLineType;
+using static OsloBase.Core.MLineType;
 using OsloBase.Core;
 using OsloBase.Resources;
 

@@ -87,7 +87,7 @@ namespace OsloBase.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to .oslodiff.
+        ///   Looks up a localized string similar to *.m.
         /// </summary>
         internal static string MFilePattern {
             get {
@@ -177,7 +177,7 @@ namespace OsloBase.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to .oslodiffproj.
+        ///   Looks up a localized string similar to *.oslodiffproj.
         /// </summary>
         internal static string MProjectPattern {
             get {
@@ -330,7 +330,7 @@ namespace OsloBase.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to , .
+        ///   Looks up a localized string similar to :.
         /// </summary>
         internal static string MSourceParameterTypeSeprator {
             get {
@@ -366,15 +366,11 @@ namespace OsloBase.Resources {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to // DataSource1
-        ///[DataSource1Type][DataSource1Name]
-        ///[DataSource1Path]
-        ///
-        ///
-        ///// DataSource2
-        ///[DataSource2Type][DataSource2Name]
-        ///[DataSource2Path]
-        ///.
+        ///   Looks up a localized string similar to &lt;?xml version="1.0" encoding="utf-8"?&gt;
+        ///&lt;MProject&gt;
+        ///  &lt;Project&gt;
+        ///    &lt;name&gt;[ProjectName]&lt;/name&gt;
+        ///   [rest of string was truncated]&quot;;.
         /// </summary>
         internal static string ProjectTemplate {
             get {

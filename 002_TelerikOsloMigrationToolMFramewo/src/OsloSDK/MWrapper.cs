@@ -14,7 +14,7 @@ using Telerik.Oslo.MigrationTool.Common;
 using Telerik.Oslo.MigrationTool.Common.Configuration;
 using System.Text.RegularExpressions;
 using Microsoft.M;
-using System.Xaml;
+using Portable.Xaml;
 using System.CodeDom.Compiler;
 using Microsoft.Build.Framework;
 

@@ -1,0 +1,41 @@
+using System;
+using System.IO;
+using System.Linq;
+using OsloBase.Core;
+using Telerik.Oslo.MigrationTool.MFramework.OsloSDK;
+
+namespace Tests
+{
+    /// <summary>
+    /// M files in fresh temporary folders, and look-ups in the model tree.
+    /// </summary>
+    internal static class Helper
+    {
+        public static string NewFolder()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "MigrationToolTests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        public static string WriteM(string folder, string name, string source)
+        {
+            string path = Path.Combine(folder, name + ".m");
+            File.WriteAllText(path, source);
+            return path;
+        }
+
+        public static MDataSource Load(string path, Type type)
+        {
+            return new MDataSource(Path.GetFileNameWithoutExtension(path), path, type, null, new MWrapper());
+        }
+
+        /// <summary>
+        /// The node reached from the root through the children of these names (line names without their spaces).
+        /// </summary>
+        public static MBase Find(MBase root, params string[] names)
+        {
+            return names.Aggregate(root, (node, name) => node.Children.Single(child => child.Name.Trim() == name));
+        }
+    }
+}
