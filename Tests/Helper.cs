@@ -11,6 +11,19 @@ namespace Tests
     /// </summary>
     internal static class Helper
     {
+        /// <summary>
+        /// The SQL Server stand-in that Tests/run starts, such as "127.0.0.1,14330".
+        /// </summary>
+        public static readonly string Server = Environment.GetEnvironmentVariable("REPOSITORY_SERVER");
+
+        /// <summary>
+        /// A repository on the stand-in under a database name of its own, with SQL authentication.
+        /// </summary>
+        public static MRepository NewRepository()
+        {
+            return new MRepository { ConnectionString = "Data Source=" + Server + ";Initial Catalog=db" + Guid.NewGuid().ToString("N") + ";User ID=migration;Password=secret" };
+        }
+
         public static string NewFolder()
         {
             string folder = Path.Combine(Path.GetTempPath(), "MigrationToolTests", Guid.NewGuid().ToString("N"));

@@ -34,12 +34,13 @@ namespace Telerik.Oslo.MigrationTool.Common
         }
 
         /// <summary>
-        /// Resolves a path given under the system drive, such as "Program Files\...".
+        /// Resolves a path given under the system drive, such as "Program Files\...", in the system's separators,
+        /// so that a program started from it finds the libraries beside it.
         /// </summary>
         /// <param name="path">Path below the system drive.</param>
         public static string GetBinRealPath(string path)
         {
-            return Environment.GetEnvironmentVariable("SystemDrive") + "\\" + path;
+            return (Environment.GetEnvironmentVariable("SystemDrive") + "\\" + path).Replace('\\', Path.DirectorySeparatorChar);
         }
 
         /// <summary>

@@ -74,8 +74,9 @@ namespace Telerik.Oslo.MigrationTool.MFramework.OsloSDK
 
             if (process.ExitCode != 0)
             {
+                string error = process.StandardError.ReadToEnd();
                 process.Close();
-                throw(new Exception(process.StandardError.ReadToEnd()));
+                throw(new Exception(error));
             }
             process.Close();
             return true;
@@ -111,9 +112,10 @@ namespace Telerik.Oslo.MigrationTool.MFramework.OsloSDK
                 process.Close();
                 return true;
             }
+            string error = process.StandardError.ReadToEnd();
             process.Close();
 
-            throw (new Exception(process.StandardError.ReadToEnd()));
+            throw (new Exception(error));
         }
 
         /// <summary>
