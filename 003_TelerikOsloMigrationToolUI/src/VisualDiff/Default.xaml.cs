@@ -103,7 +103,7 @@ namespace Telerik.Oslo.MigrationTool.UI.VisualDiff
                 var visibleToolt = (TextBlock)view.Children[i];
                 var visibleToolt_counter = (TextBlock)counter.Children[i];
 
-                if (visibleToolts[i].Status == MStatus.None)
+                if (visibleToolts[i].Status == MStatus.None || visibleToolts[i].Status == MStatus.Identical)
                 {
                     visibleToolt.Foreground = new SolidColorBrush(IdealColor);
                     visibleToolt_counter.Foreground = new SolidColorBrush(IdealColor);

@@ -13,11 +13,9 @@ using System.Windows.Input;
 using Telerik.Oslo.MigrationTool.Common;
 using Telerik.Oslo.MigrationTool.MFramework.OsloSDK;
 using Telerik.Oslo.MigrationTool.UI.VisualDiff;
-using Telerik.Windows.Controls.GridView;
 using OsloBase.Core;
 using System;
 using System.Linq;
-using Telerik.Windows.Data;
 using Telerik.Windows.Controls;
 
 namespace Telerik.Oslo.MigrationTool.UI.Wizard.ComparisonResult {

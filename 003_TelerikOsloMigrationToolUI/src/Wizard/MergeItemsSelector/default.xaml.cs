@@ -117,10 +117,10 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergeItemsSelector
                         itemsSelectorElement.btnMerge.Visibility = Visibility.Collapsed;
                         container.Children.Add(itemsSelectorElement);
                         break;
-                    case MStatus.Constant:
+                    case MStatus.Identical:
                         if (!IsItemExists(ChangedStack, dataSource.Children[i].Name))
                         {
-                            itemsSelectorElement.State = MStatus.Constant;
+                            itemsSelectorElement.State = MStatus.Identical;
                             itemsSelectorElement.chkBox.Foreground = new SolidColorBrush(IdealColor);
                             itemsSelectorElement.btnMerge.Visibility = Visibility.Collapsed;
                             changedContainer.Children.Add(itemsSelectorElement);
@@ -272,7 +272,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergeItemsSelector
             {
                 if (element.chkBox.IsChecked.Value)
                 {
-                    resultList.Add(OsloBase.OsloSDK.ContentType.DestinationTemp + "\\" + element.chkBox.Content.ToString());
+                    resultList.Add(OsloBase.OsloSDK.ContentType.Destination + "\\" + element.chkBox.Content.ToString());
                 }
             }
             foreach (ItemsSelectorElement element in SourceStack.Children)
@@ -288,7 +288,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergeItemsSelector
                 if ((element.State == MStatus.Inserted && element.chkBox.IsChecked.Value) ||
                     (element.State == MStatus.Deleted && element.chkBox.IsChecked.Value))
                 {
-                    resultList.Add(OsloBase.OsloSDK.ContentType.DestinationTemp + "\\" + element.chkBox.Content.ToString());
+                    resultList.Add(OsloBase.OsloSDK.ContentType.Destination + "\\" + element.chkBox.Content.ToString());
                 }
             }
             return resultList;

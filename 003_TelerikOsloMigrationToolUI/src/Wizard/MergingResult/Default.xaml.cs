@@ -12,7 +12,6 @@ using Telerik.Oslo.MigrationTool.UI.Wizard;
 using Telerik.Oslo.MigrationTool.Common.SynchronizationManager;
 using System.Threading;
 using System.Windows;
-using Telerik.Windows.Controls.GridView;
 
 namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergingResult
 {
@@ -136,9 +135,9 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergingResult
                 content = node.OriginalContent;
                 switch (node.Status)
                 {
-                    case MStatus.New:
+                    case MStatus.Inserted:
                         {
-                            lstItems.Add(new MergeItemHolder { From = 0, Length = content.Length - 1, State = MStatus.New });
+                            lstItems.Add(new MergeItemHolder { From = 0, Length = content.Length - 1, State = MStatus.Inserted });
                             break;
                         }
                     case MStatus.Deleted:
@@ -159,11 +158,11 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergingResult
                                 position = content.IndexOf(child.OriginalContent);
                                 switch (child.Status)
                                 {
-                                    case MStatus.New:
+                                    case MStatus.Inserted:
                                         {
                                             lstItems.Add(new MergeItemHolder { From = position, 
                                                                                Length = child.OriginalContent.Length - 1, 
-                                                                               State = MStatus.New });
+                                                                               State = MStatus.Inserted });
                                             break;
                                         }
                                     case MStatus.Deleted:
@@ -241,10 +240,10 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergingResult
                                 }
                                 break;
                             }
-                        case MStatus.New:
+                        case MStatus.Inserted:
                             {
                                 item.txtContent.Foreground = new System.Windows.Media.SolidColorBrush(this.InsertedColor);
-                                item.State = MStatus.New;
+                                item.State = MStatus.Inserted;
                                 break;
                             }
                         case MStatus.Deleted:
@@ -344,7 +343,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergingResult
                             diffCount++;
                             break;
                         }
-                    case MStatus.New:
+                    case MStatus.Inserted:
                     case MStatus.Identical:
                         {
                             mergeResult.Append(ctrl.txtContent.Text);

@@ -64,7 +64,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.Project
         {
             string projectName = source.Name + "-" + destination.Name + "-" + counter;
 
-            if (File.Exists(folderPath + "/" + projectName + ".MCproj"))
+            if (File.Exists(folderPath + "/" + projectName + ".oslodiffproj"))
             {
                 projectName = InitializeMProjectName(++counter, source, destination, folderPath);
             }
@@ -121,7 +121,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.Project
             }
             else
             {
-                if (Source.Status.Equals(MStatus.invalid) || Destination.Status.Equals(MStatus.invalid))
+                if (Source.Status.Equals(MStatus.Invalid) || Destination.Status.Equals(MStatus.Invalid))
                 {
                     System.Windows.MessageBox.Show(Properties.Resources.DataSourceIsInvalidPleaseChooseAValidDataSource, Properties.Resources.SelectDataSource, System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
                     return false;

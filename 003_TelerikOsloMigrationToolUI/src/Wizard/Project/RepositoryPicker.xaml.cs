@@ -16,7 +16,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
 using Telerik.Oslo.MigrationTool.Common;
-using Telerik.Oslo.MigrationTool.Common.Configuration.ConfigHandler;
+using static Telerik.Oslo.MigrationTool.Common.Configuration.ConfigHandler;
 using Telerik.Oslo.MigrationTool.Common.SynchronizationManager;
 using Telerik.Oslo.MigrationTool.MFramework.OsloSDK;
 using Telerik.Oslo.MigrationTool.UI.Masters;
