@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using OsloBase.Core;
+using Telerik.Oslo.MigrationTool.Common.SynchronizationManager;
 using Telerik.Oslo.MigrationTool.MFramework.OsloSDK;
 
 namespace Tests
@@ -41,6 +42,21 @@ namespace Tests
         public static MDataSource Load(string path, Type type)
         {
             return new MDataSource(Path.GetFileNameWithoutExtension(path), path, type, null, new MWrapper());
+        }
+
+        /// <summary>
+        /// Runs the work as the program's pages do, inside a task under the key, and hands on its exception.
+        /// </summary>
+        public static T InTask<T>(string key, Func<T> work)
+        {
+            T result = default(T);
+            Exception error = null;
+            TaskManager<Task>.DoWork(key, new Task { Value = string.Empty }, () => result = work(), exception => error = exception, null);
+            if (error != null)
+            {
+                throw error;
+            }
+            return result;
         }
 
         /// <summary>

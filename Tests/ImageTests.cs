@@ -24,14 +24,7 @@ namespace Tests
         private static T InTask<T>(Func<string, T> work)
         {
             string key = Guid.NewGuid().ToString();
-            T result = default(T);
-            Exception error = null;
-            TaskManager<Task>.DoWork(key, new Task { Value = string.Empty }, () => result = work(key), exception => error = exception, null);
-            if (error != null)
-            {
-                throw error;
-            }
-            return result;
+            return Helper.InTask(key, () => work(key));
         }
 
         private string Compile(string name, string source)

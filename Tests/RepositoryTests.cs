@@ -45,23 +45,9 @@ namespace Tests
             return repository;
         }
 
-        private static T Loading<T>(Func<T> work, bool cancel = false)
+        private static T Loading<T>(Func<T> work)
         {
-            T result = default(T);
-            Exception error = null;
-            TaskManager<Task>.DoWork("Loading", new Task { Value = string.Empty }, delegate
-            {
-                if (cancel)
-                {
-                    TaskManager<Task>.CancelItem("Loading");
-                }
-                result = work();
-            }, exception => error = exception, null);
-            if (error != null)
-            {
-                throw error;
-            }
-            return result;
+            return Helper.InTask("Loading", work);
         }
 
         [Fact]
@@ -84,7 +70,8 @@ namespace Tests
         {
             MRepository repository = Install(Shop);
 
-            MDataSource source = Loading(() => MDataSourceHandler.ExtractMDataSource(typeof(MRepository), repository.ConnectionString, "shop", null, ContentType.Destination, wrapper), true);
+            MDataSource source = Loading(() => TaskManager<Task>.CancelItem("Loading")
+                ? MDataSourceHandler.ExtractMDataSource(typeof(MRepository), repository.ConnectionString, "shop", null, ContentType.Destination, wrapper) : null);
 
             Assert.Empty(source.Children);
         }
