@@ -12,7 +12,7 @@ namespace Tests
 {
     public class ImageTests
     {
-        private const string Shop = "module Shop {\n    type Person {\n        Name : Text;\n    }\n    People : Person*;\n}\n";
+        private const string Shop = "module Shop {\n    type Person {\n        Id : Integer32 => AutoNumber();\n        Name : Text#100;\n        Tags : {Text*};\n    } where identity Id;\n    People : {Person*};\n}\n";
         private const string Stock = "module Stock {\n    type Item {\n        Sku : Text;\n    }\n    Items : Item*;\n}\n";
 
         private readonly string folder = Helper.NewFolder();

@@ -1,6 +1,6 @@
 // Stand-in for the Oslo SDK's M parser. It reads modules holding type declarations (fields
-// "Name : Type;", an optional "where ...;" after the body) and extents ("People : Person*;"), skips
-// "//" comments, and raises ErrorRaised on a syntax error.
+// "Name : Type;", an optional "where ...;" after the body) and extents ("People : Person*;" or
+// "People : {Person*};"), skips "//" comments, and raises ErrorRaised on a syntax error.
 using System;
 using System.IO;
 using System.Text;
@@ -153,14 +153,20 @@ namespace Microsoft.M.Parser
         }
 
         /// <summary>
-        /// Reads a type or a clause up to its ';', each run of white space made one space.
+        /// Reads a type or a clause up to its ';', each run of white space made one space; braces
+        /// inside it, such as a collection type "{Person*}", must pair.
         /// </summary>
         private string ReadText()
         {
             StringBuilder value = new StringBuilder();
-            while (SkipSpace() && text[position] != ';')
+            int depth = 0;
+            while (SkipSpace() && (depth > 0 || text[position] != ';'))
             {
-                if (text[position] == '{' || text[position] == '}')
+                if (text[position] == '{')
+                {
+                    depth++;
+                }
+                else if (text[position] == '}' && depth-- == 0)
                 {
                     break;
                 }
