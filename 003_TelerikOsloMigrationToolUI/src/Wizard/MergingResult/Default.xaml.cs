@@ -216,10 +216,9 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergingResult
                         case MStatus.Changed:
                             {
                                 System.Windows.Controls.RadioButton rdButton = new RadioButton() { IsChecked = false };
-                                rdButton.GroupName = "Merge";
+                                rdButton.GroupName = "Merge" + (contentType == ContentType.Source ? this.sourceDiff.Count : this.destDiff.Count);
                                 rdButton.HorizontalAlignment = System.Windows.HorizontalAlignment.Center;
                                 rdButton.VerticalAlignment = System.Windows.VerticalAlignment.Center;
-                                rdButton.Checked += new System.Windows.RoutedEventHandler(this.RadioChecked_Checked);
                                 item.stackControl.Children.Add(rdButton);
                                 item.txtContent.Foreground = new System.Windows.Media.SolidColorBrush(this.ChangedColor);
                                 item.State = MStatus.Changed;
@@ -238,6 +237,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergingResult
                                             break;
                                         }
                                 }
+                                rdButton.Checked += new System.Windows.RoutedEventHandler(this.RadioChecked_Checked);
                                 break;
                             }
                         case MStatus.Inserted:
