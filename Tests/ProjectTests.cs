@@ -110,6 +110,7 @@ namespace Tests
 
             Assert.Equal(projectType, project.Type);
             Assert.Equal(projectType.GetProperty("Name").GetValue(null), project.TypeName);
+            Assert.Single(typeof(MProjectTypes).GetNestedTypes(), type => project.TypeName.Equals(type.GetProperty("Name").GetValue(null)));
         }
     }
 }

@@ -9,6 +9,7 @@
 using System;
 using OsloBase.Core;
 using System.IO;
+using System.Security;
 
 namespace OsloBase.Core
 {
@@ -213,10 +214,11 @@ namespace OsloBase.Core
         /// </summary>
         public void Save()
         {
-            StreamWriter SW;
-            SW = File.CreateText(this.FileName);
-            SW.Write(ToXml(this));
-            SW.Close();
+            using (StreamWriter SW = File.CreateText(this.FileName))
+            {
+                SW.Write(ToXml(this));
+                SW.Close();
+            }
         }
 
         /// <summary>
@@ -225,10 +227,11 @@ namespace OsloBase.Core
         /// </summary>
         public void SaveAs(string fileName)
         {
-            StreamWriter SW;
-            SW = File.CreateText(fileName);
-            SW.Write(ToXml(this));
-            SW.Close();
+            using (StreamWriter SW = File.CreateText(fileName))
+            {
+                SW.Write(ToXml(this));
+                SW.Close();
+            }
         }
 
         /// <summary>
@@ -243,20 +246,20 @@ namespace OsloBase.Core
 
         /// <summary>
         /// Fills the template by replacing every occurrence of each placeholder token with its
-        /// value. Values go in as they are, and dates use the current culture's long date format,
-        /// so the time of day is dropped.
+        /// value. Names and paths go in escaped for XML, and dates use the current culture's long
+        /// date format, so the time of day is dropped.
         /// </summary>
         private string ToXml(MProject mproject)
         {
             string xml = Resources.Resources.ProjectTemplate;
-            xml = xml.Replace(Resources.Resources.MProjectName, mproject.Name);
+            xml = xml.Replace(Resources.Resources.MProjectName, SecurityElement.Escape(mproject.Name));
             xml = xml.Replace(Resources.Resources.MProjectType, mproject.Type.Name);
-            xml = xml.Replace(Resources.Resources.MProjectDataSource1Path, mproject.Source.SourcePath);
-            xml = xml.Replace(Resources.Resources.MProjectDataSource2Path, mproject.Destination.SourcePath);
+            xml = xml.Replace(Resources.Resources.MProjectDataSource1Path, SecurityElement.Escape(mproject.Source.SourcePath));
+            xml = xml.Replace(Resources.Resources.MProjectDataSource2Path, SecurityElement.Escape(mproject.Destination.SourcePath));
             xml = xml.Replace(Resources.Resources.MProjectDataSource1Type, mproject.Source.Type.Name);
             xml = xml.Replace(Resources.Resources.MProjectDataSource2Type, mproject.Destination.Type.Name);
-            xml = xml.Replace(Resources.Resources.MProjectDataSource1Name, mproject.Source.Name);
-            xml = xml.Replace(Resources.Resources.MProjectDataSource2Name, mproject.Destination.Name);
+            xml = xml.Replace(Resources.Resources.MProjectDataSource1Name, SecurityElement.Escape(mproject.Source.Name));
+            xml = xml.Replace(Resources.Resources.MProjectDataSource2Name, SecurityElement.Escape(mproject.Destination.Name));
             xml = xml.Replace(Resources.Resources.MProjectCreationDate, mproject.CreationDate.ToLongDateString());
             xml = xml.Replace(Resources.Resources.MProjectLastCompareDate, mproject.LastCompareDate.ToLongDateString());
             xml = xml.Replace(Resources.Resources.MProjectVersion, mproject.Version);

@@ -63,7 +63,7 @@ namespace OsloBase.Core
                 string mProjectName = Convert.ToString(projectDs.Tables[0].Rows[0]["name"]);
                 string version = Convert.ToString(projectDs.Tables[0].Rows[0]["Version"]);
 
-                Type sourceDataSourceType = GetMDataSourceType(Convert.ToString(projectDs.Tables[1].Rows[0]["type"])).UnderlyingSystemType;
+                Type sourceDataSourceType = GetMDataSourceType(Convert.ToString(projectDs.Tables[1].Rows[0]["type"]));
                 string soucrePath = Convert.ToString(projectDs.Tables[1].Rows[0]["SourcePath"]);
                 string sourceName = Convert.ToString(projectDs.Tables[1].Rows[0]["name"]);
                 
@@ -77,6 +77,7 @@ namespace OsloBase.Core
                 string parent = Path.GetDirectoryName(projectXmlFile);
 
 
+                if (sourceDataSourceType == null || destinationDataSourceType == null) { return null; }
                 if (!MDataSource.Exists(soucrePath, sourceDataSourceType)) { return null; }
                 if (!MDataSource.Exists(destinationPath, destinationDataSourceType)) { return null; }
 

@@ -49,7 +49,7 @@ namespace OsloBase.Core
         {
             public static string Name
             {
-                get { return Resources.Resources.MSourceFileToMSourceFolder; }
+                get { return Resources.Resources.MSourceFolderToMSourceFile; }
             }
         }
 

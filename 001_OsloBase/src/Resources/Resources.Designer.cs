@@ -258,6 +258,15 @@ namespace OsloBase.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to MSourceFolder to MSourceFile.
+        /// </summary>
+        internal static string MSourceFolderToMSourceFile {
+            get {
+                return ResourceManager.GetString("MSourceFolderToMSourceFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to MSourceFolder to Repository.
         /// </summary>
         internal static string MSourceFolderToRepository {
