@@ -84,7 +84,7 @@ namespace Tests
         }
 
         [Fact]
-        public void AnImageWithoutTheMPartGivesNoMCode()
+        public void AnImageWithoutTheMPartGivesAnError()
         {
             string image = Path.Combine(folder, "other.mx");
             using (Package package = Package.Open(image, FileMode.Create))
@@ -93,7 +93,7 @@ namespace Tests
             }
 
             Assert.Throws<FileFormatException>(() => wrapper.GetPartText(image, wrapper.CompilationUnitPartName));
-            Assert.Equal(string.Empty, wrapper.ExtractMCode(image, "Shop"));
+            Assert.Throws<FileFormatException>(() => wrapper.ExtractMCode(image, "Shop"));
         }
     }
 }

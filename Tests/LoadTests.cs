@@ -11,7 +11,7 @@ namespace Tests
 {
     public class LoadTests
     {
-        private const string Shop = "module Shop {\n    // people and their orders\n    type Person {\n        Name : Text;\n        Age : Integer32;\n    } where identity Name;\n    type Order {\n        Id : Integer32;\n    }\n    People : Person*;\n}\n";
+        private const string Shop = "module Shop {\n    // people and their orders\n    type Person {\n        Name : Text;\n        Age : Integer32;\n    } where identity Name;\n    type Order {\n        Id : Integer32;\n    }\n    type Stub {\n    }\n    People : Person*;\n}\n";
 
         [Fact]
         public void LoadsOneMFileAsADataSource()

@@ -4,7 +4,7 @@
 //   mx.exe install image.mx -server:S -database:D [-create]   adds the image's modules to the store; -create
 //                                                             starts the database afresh
 //   mx.exe export -module:M -ex:E -out:image.mx -d:D -s:S     writes the image of module M, which holds extent E
-// Authentication options (-u:, -p:, -t:) and -f are accepted and ignored. Errors go to stderr with exit code 1.
+// Authentication options (-u:, -p:, -t:), -recurse: and -f are accepted and ignored. Errors go to stderr with exit code 1.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,7 +22,7 @@ namespace OsloTools
             Dictionary<string, string> options = Image.Options(args, arguments);
             try
             {
-                if (arguments.Count > 1 && arguments[0] == "install")
+                if (arguments.Count == 2 && arguments[0] == "install")
                 {
                     Install(arguments[1], Database(options["server"], options["database"]), options.ContainsKey("create"));
                     return 0;

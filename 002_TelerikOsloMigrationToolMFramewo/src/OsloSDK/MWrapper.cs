@@ -70,11 +70,12 @@ namespace Telerik.Oslo.MigrationTool.MFramework.OsloSDK
             process.StartInfo.UseShellExecute = false;
             process.StartInfo.CreateNoWindow = true;
             process.Start();
+            process.BeginOutputReadLine();
+            string error = process.StandardError.ReadToEnd();
             process.WaitForExit();
 
             if (process.ExitCode != 0)
             {
-                string error = process.StandardError.ReadToEnd();
                 process.Close();
                 throw(new Exception(error));
             }
@@ -99,12 +100,14 @@ namespace Telerik.Oslo.MigrationTool.MFramework.OsloSDK
             string binPath = this.BinPath;
             Process process = new Process();
             process.StartInfo.FileName = binPath + "mx.exe";
-            process.StartInfo.Arguments += String.Format(" install \"{0}\" -server:\"{1}\" –recurse:*.mx -database:\"{2}\"", EscapeArgument(mxFile), EscapeArgument(serverName), EscapeArgument(databaseName)) + (integratedSecurity ? " -t:SSPI" : String.Format(" -u:\"{0}\" -p:\"{1}\" -t:None", EscapeArgument(userName), EscapeArgument(password))) + (createNew ? " -create" : string.Empty) + (forceReplace ? " -f" : string.Empty);
+            process.StartInfo.Arguments += String.Format(" install \"{0}\" -server:\"{1}\" -recurse:*.mx -database:\"{2}\"", EscapeArgument(mxFile), EscapeArgument(serverName), EscapeArgument(databaseName)) + (integratedSecurity ? " -t:SSPI" : String.Format(" -u:\"{0}\" -p:\"{1}\" -t:None", EscapeArgument(userName), EscapeArgument(password))) + (createNew ? " -create" : string.Empty) + (forceReplace ? " -f" : string.Empty);
             process.StartInfo.RedirectStandardOutput = true;
             process.StartInfo.RedirectStandardError = true;
             process.StartInfo.UseShellExecute = false;
             process.StartInfo.CreateNoWindow = true;
             process.Start();
+            process.BeginOutputReadLine();
+            string error = process.StandardError.ReadToEnd();
             process.WaitForExit();
 
             if (process.ExitCode == 0)
@@ -112,7 +115,6 @@ namespace Telerik.Oslo.MigrationTool.MFramework.OsloSDK
                 process.Close();
                 return true;
             }
-            string error = process.StandardError.ReadToEnd();
             process.Close();
 
             throw (new Exception(error));
@@ -140,6 +142,8 @@ namespace Telerik.Oslo.MigrationTool.MFramework.OsloSDK
             process.StartInfo.UseShellExecute = false;
             process.StartInfo.CreateNoWindow = true;
             process.Start();
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
             process.WaitForExit();
             if (process.ExitCode == 0)
             {
@@ -171,7 +175,7 @@ namespace Telerik.Oslo.MigrationTool.MFramework.OsloSDK
                 }
                 catch
                 {
-                    return string.Empty;
+                    throw;
                 }
             }
             return string.Empty;
@@ -376,7 +380,10 @@ namespace Telerik.Oslo.MigrationTool.MFramework.OsloSDK
                                 else
                                 {
                                     mblock.Status = MStatus.NotFound;
-                                    module.Status = MStatus.NotFound;
+                                    if (module.Children.Count == 0)
+                                    {
+                                        module.Status = MStatus.NotFound;
+                                    }
                                 }
                             }
                         }
