@@ -147,9 +147,6 @@ namespace Telerik.Oslo.MigrationTool.UI.VisualDiff
 
         public void ReadAndFillData(MBlock mmember, MemberVisualType memberType)
         {
-            if (mmember == null)
-                return;
-
             StackPanel view;
             StackPanel counter;
             if (memberType == MemberVisualType.Source)
@@ -165,6 +162,9 @@ namespace Telerik.Oslo.MigrationTool.UI.VisualDiff
 
             view.Children.Clear();
             counter.Children.Clear();
+            if (mmember == null)
+                return;
+
             var visibleToolts = mmember.Children;
             for (int i = 0; i < visibleToolts.Count; i++)
             {

@@ -137,17 +137,17 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergingResult
                 {
                     case MStatus.Inserted:
                         {
-                            lstItems.Add(new MergeItemHolder { From = 0, Length = content.Length - 1, State = MStatus.Inserted });
+                            lstItems.Add(new MergeItemHolder { From = 0, Length = content.Length, State = MStatus.Inserted });
                             break;
                         }
                     case MStatus.Deleted:
                         {
-                            lstItems.Add(new MergeItemHolder { From = 0, Length = content.Length - 1, State = MStatus.Deleted });
+                            lstItems.Add(new MergeItemHolder { From = 0, Length = content.Length, State = MStatus.Deleted });
                             break;
                         }
                     case MStatus.Identical:
                         {
-                            lstItems.Add(new MergeItemHolder { From = 0, Length = content.Length - 1, State = MStatus.Identical });
+                            lstItems.Add(new MergeItemHolder { From = 0, Length = content.Length, State = MStatus.Identical });
                             break;
                         }                    
                     case MStatus.Changed:
@@ -161,7 +161,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergingResult
                                     case MStatus.Inserted:
                                         {
                                             lstItems.Add(new MergeItemHolder { From = position, 
-                                                                               Length = child.OriginalContent.Length - 1, 
+                                                                               Length = child.OriginalContent.Length, 
                                                                                State = MStatus.Inserted });
                                             break;
                                         }
@@ -169,7 +169,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergingResult
                                         {
                                             lstItems.Add(new MergeItemHolder { 
                                                 From = position, 
-                                                Length = child.OriginalContent.Length - 1, 
+                                                Length = child.OriginalContent.Length, 
                                                 State = MStatus.Deleted });
                                             break;
                                         }
@@ -178,7 +178,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergingResult
                                             lstItems.Add(new MergeItemHolder
                                             {
                                                 From = position,
-                                                Length = child.OriginalContent.Length - 1,
+                                                Length = child.OriginalContent.Length,
                                                 State = MStatus.Identical
                                             });
                                             break;
@@ -188,7 +188,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergingResult
                                             lstItems.Add(new MergeItemHolder
                                             {
                                                 From = position,
-                                                Length = child.OriginalContent.Length - 1,
+                                                Length = child.OriginalContent.Length,
                                                 State = MStatus.Changed
                                             });
                                             break;
