@@ -30,7 +30,7 @@ namespace Tests
         private string Compile(string name, string source)
         {
             string mFile = Helper.WriteM(folder, name, source);
-            Assert.True(InTask(key => MFileCollectionHandler.ComplieMFile<Task>(wrapper, key, name + ".m", mFile, "TSql10", "image", folder)));
+            Assert.True(InTask(key => MFileCollectionHandler.CompileMFile<Task>(wrapper, key, name + ".m", mFile, "TSql10", "image", folder)));
             return Path.Combine(folder, name + ".mx");
         }
 
@@ -78,7 +78,7 @@ namespace Tests
             string mFile = Helper.WriteM(folder, "shop", Shop);
             string image = Compile("stock", Stock);
 
-            Assert.False(InTask(key => TaskManager<Task>.CancelItem(key) && MFileCollectionHandler.ComplieMFile<Task>(wrapper, key, "shop.m", mFile, "TSql10", "image", folder)));
+            Assert.False(InTask(key => TaskManager<Task>.CancelItem(key) && MFileCollectionHandler.CompileMFile<Task>(wrapper, key, "shop.m", mFile, "TSql10", "image", folder)));
             Assert.False(InTask(key => TaskManager<Task>.CancelItem(key) && MFileCollectionHandler.InstallImageToRepository<Task>(wrapper, key, image, Helper.NewRepository(), true, true)));
             Assert.False(File.Exists(Path.Combine(folder, "shop.mx")));
         }

@@ -39,7 +39,7 @@ namespace Tests
             for (int i = 0; i < sources.Length; i++)
             {
                 string mFile = Helper.WriteM(folder, "m" + i, sources[i]);
-                wrapper.ComplieMFile("m" + i, mFile, "TSql10", "image", folder);
+                wrapper.CompileMFile("m" + i, mFile, "TSql10", "image", folder);
                 wrapper.InstallImageToRepository(Path.Combine(folder, "m" + i + ".mx"), repository.InitialCatalog, repository.DataSource, false, repository.UserID, repository.Password, i == 0, true);
             }
             return repository;

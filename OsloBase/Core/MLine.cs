@@ -3,7 +3,6 @@
  * Content always keeps the full text.
  */
 using System;
-using OsloBase.Core;
 
 namespace OsloBase.Core
 {
@@ -22,12 +21,11 @@ namespace OsloBase.Core
 
             if (this.Type.Equals(typeof(MLineType.Parameter)))
             {
-                char[] c = ":".ToCharArray();
-                string[] s = content.Split(c);
+                string[] parts = content.Split(":".ToCharArray());
 
                 // Split returns the whole text when there is no colon, so "Width:10" gives Name
                 // "Width" and "Width" also gives "Width".
-                Name = s[0];
+                Name = parts[0];
                 Content = content;
             }
             else

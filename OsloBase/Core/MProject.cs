@@ -7,7 +7,6 @@
  * Destination set first.
  */
 using System;
-using OsloBase.Core;
 using System.IO;
 using System.Security;
 

@@ -11,9 +11,9 @@ namespace OsloBase.Core
 {
     public class MProjectCollection : MCollection<MProject>
     {
-        public void LoadMProjects(String dir_path, bool load, IMWrapper wrapper)
+        public void LoadMProjects(String path, bool load, IMWrapper wrapper)
         {
-            List<string> files = IOHandler.GetFiles(dir_path, Resources.Resources.MProjectPattern);
+            List<string> files = IOHandler.GetFiles(path, Resources.Resources.MProjectPattern);
             for (int a = 0; a < files.Count; a++)
             {
 
@@ -64,7 +64,7 @@ namespace OsloBase.Core
                 string version = Convert.ToString(projectDs.Tables[0].Rows[0]["Version"]);
 
                 Type sourceDataSourceType = GetMDataSourceType(Convert.ToString(projectDs.Tables[1].Rows[0]["type"]));
-                string soucrePath = Convert.ToString(projectDs.Tables[1].Rows[0]["SourcePath"]);
+                string sourcePath = Convert.ToString(projectDs.Tables[1].Rows[0]["SourcePath"]);
                 string sourceName = Convert.ToString(projectDs.Tables[1].Rows[0]["name"]);
                 
                 Type destinationDataSourceType = GetMDataSourceType(Convert.ToString(projectDs.Tables[2].Rows[0]["type"]));
@@ -78,12 +78,12 @@ namespace OsloBase.Core
 
 
                 if (sourceDataSourceType == null || destinationDataSourceType == null) { return null; }
-                if (!MDataSource.Exists(soucrePath, sourceDataSourceType)) { return null; }
+                if (!MDataSource.Exists(sourcePath, sourceDataSourceType)) { return null; }
                 if (!MDataSource.Exists(destinationPath, destinationDataSourceType)) { return null; }
 
                 if (load)
                 {
-                    MDataSource mSource = MDataSourceHandler.ExtractMDataSource(sourceDataSourceType, soucrePath, sourceName, null, ContentType.Source, wrapper);
+                    MDataSource mSource = MDataSourceHandler.ExtractMDataSource(sourceDataSourceType, sourcePath, sourceName, null, ContentType.Source, wrapper);
                     MDataSource mDestination = MDataSourceHandler.ExtractMDataSource(destinationDataSourceType, destinationPath, destinationName, null, ContentType.Destination, wrapper);
                     mProj = new MProject(mProjectName, parent, creationDate, mSource, mDestination, version, lastCompared);
                 }

@@ -7,14 +7,13 @@ namespace OsloBase.CoreHandler
 {
     public static class MDataSourceHandler
     {
-        public static MDataSource ExtractMDataSource(Type sourceType, string sourcePath, string name, MProject parent,ContentType path, IMWrapper wrapper)
+        public static MDataSource ExtractMDataSource(Type sourceType, string sourcePath, string name, MProject parent,ContentType contentType, IMWrapper wrapper)
         {
             if (sourceType.Equals(typeof(MRepository)))
             {
                 MRepository repository = new MRepository();
                 repository.ConnectionString = sourcePath;
-                MRepository mRepository = repository;
-                MFileCollection mFileCollection = MFileCollectionHandler.LoadMFilesFromRepository<Task>(mRepository, "Loading", path, wrapper);
+                MFileCollection mFileCollection = MFileCollectionHandler.LoadMFilesFromRepository<Task>(repository, "Loading", contentType, wrapper);
                 return new MDataSource(name, sourcePath, mFileCollection, typeof(MRepository), null);
             }
             else if (sourceType.Equals(typeof(MFile)) || sourceType.Equals(typeof(MFileCollection)))

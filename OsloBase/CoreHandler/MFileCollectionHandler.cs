@@ -6,9 +6,9 @@ namespace OsloBase.CoreHandler
 {
     public static class MFileCollectionHandler
     {
-        public static MFileCollection LoadMFilesFromRepository<T>(MRepository repository, string syncKey , ContentType path, IMWrapper wrapper) where T : TaskBase
+        public static MFileCollection LoadMFilesFromRepository<T>(MRepository repository, string syncKey , ContentType contentType, IMWrapper wrapper) where T : TaskBase
         {
-            return ((IMRepository)wrapper).LoadMFiles<T>(repository.ConnectionString, repository.InitialCatalog, repository.DataSource, repository.IntegratedSecurity, repository.UserID, repository.Password, path, syncKey);     
+            return ((IMRepository)wrapper).LoadMFiles<T>(repository.ConnectionString, repository.InitialCatalog, repository.DataSource, repository.IntegratedSecurity, repository.UserID, repository.Password, contentType, syncKey);     
         }
 
         public static bool InstallImageToRepository<T>(IMWrapper wrapper, string syncKey, string mxFile, MRepository repository, bool createNew, bool forceReplace) where T : TaskBase
@@ -20,11 +20,11 @@ namespace OsloBase.CoreHandler
             return false;
         }
 
-        public static bool ComplieMFile<T>(IMWrapper wrapper, string syncKey, string fileName, string mFileFullPath, string tsqlOutput, string imageOutput, string outputPath) where T : TaskBase
+        public static bool CompileMFile<T>(IMWrapper wrapper, string syncKey, string fileName, string mFileFullPath, string tsqlOutput, string imageOutput, string outputPath) where T : TaskBase
         {
             if (TaskManager<T>.IsReady(syncKey))
             {
-                return wrapper.ComplieMFile(fileName, mFileFullPath, tsqlOutput, imageOutput, outputPath);
+                return wrapper.CompileMFile(fileName, mFileFullPath, tsqlOutput, imageOutput, outputPath);
             }
             return false;
         }

@@ -22,8 +22,7 @@ namespace OsloBase.CoreHandler
         public static void GenerateMLineCollection(this MBlock block)
         {
             string blockContent = block.ToString();
-            char[] delm = "\n".ToCharArray();
-            string[] blockLines = blockContent.Split(delm);
+            string[] blockLines = blockContent.Split("\n".ToCharArray());
             
             block.Children.Clear();
 

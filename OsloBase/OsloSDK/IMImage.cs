@@ -2,6 +2,6 @@ namespace OsloBase.OsloSDK
 {
     public interface IMImage
     {
-        bool ComplieMFile(string fileName , string mFileFullPath, string tsqlOutput, string imageOutput, string outputPath);
+        bool CompileMFile(string fileName , string mFileFullPath, string tsqlOutput, string imageOutput, string outputPath);
     }
 }

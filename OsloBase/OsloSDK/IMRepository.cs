@@ -10,6 +10,6 @@ namespace OsloBase.OsloSDK
         string ExtractMCode(string schemafilePath, string schema);
         string GetM(string packageFile, string schema);
         string GetPartText(string packageFile, string fileNameToGet);
-        MFileCollection LoadMFiles<T>(string connectionStr, string initialCatalog, string dataSource, bool integratedSecurity, string userID, string password, ContentType path, string syncKey) where T : TaskBase;
+        MFileCollection LoadMFiles<T>(string connectionStr, string initialCatalog, string dataSource, bool integratedSecurity, string userID, string password, ContentType contentType, string syncKey) where T : TaskBase;
     }
 }

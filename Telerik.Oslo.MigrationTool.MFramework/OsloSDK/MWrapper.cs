@@ -47,14 +47,14 @@ namespace Telerik.Oslo.MigrationTool.MFramework.OsloSDK
         }
 
         /// <summary>
-        /// Complie M file by m tool to generate m images
+        /// Compile M file by m tool to generate m images
         /// </summary>
         /// <param name="mFileFullPath"></param>
         /// <param name="tsqlOutput"></param>
         /// <param name="imageOutput"></param>
         /// <param name="outputPath"></param>
         /// <returns></returns>
-        public bool ComplieMFile(string fileName, string mFileFullPath, string tsqlOutput, string imageOutput, string outputPath)
+        public bool CompileMFile(string fileName, string mFileFullPath, string tsqlOutput, string imageOutput, string outputPath)
         {
 
             string binPath = this.BinPath;
@@ -194,7 +194,7 @@ namespace Telerik.Oslo.MigrationTool.MFramework.OsloSDK
             {
                 using (IndentedTextWriter writer = new IndentedTextWriter(output, "    "))
                 {
-                    string mText = (GetPartText(packageFile,CompilationUnitPartName));
+                    string mText = GetPartText(packageFile,CompilationUnitPartName);
 
                     CompilationUnit cu = (CompilationUnit)XamlServices.Parse(mText);
 
@@ -221,7 +221,7 @@ namespace Telerik.Oslo.MigrationTool.MFramework.OsloSDK
         /// <returns></returns>
         public string GetPartText(string packageFile, string fileNameToGet)
         {
-            string s = null;
+            string text = null;
             using (Package pkg = System.IO.Packaging.Package.Open(packageFile, FileMode.Open, FileAccess.Read))
             {
                 if (!pkg.PartExists(new Uri("/" + fileNameToGet, UriKind.Relative)))
@@ -231,12 +231,12 @@ namespace Telerik.Oslo.MigrationTool.MFramework.OsloSDK
                 PackagePart content = pkg.GetPart(new Uri("/" + fileNameToGet, UriKind.Relative));
                 using (StreamReader reader = new StreamReader(content.GetStream()))
                 {
-                    s = reader.ReadToEnd();
+                    text = reader.ReadToEnd();
                     reader.Close();
                 }
                 pkg.Close();
             }
-            return s;
+            return text;
         }
 
 
@@ -249,10 +249,10 @@ namespace Telerik.Oslo.MigrationTool.MFramework.OsloSDK
         /// <param name="integratedSecurity"></param>
         /// <param name="userID"></param>
         /// <param name="password"></param>
-        /// <param name="path"></param>
+        /// <param name="contentType"></param>
         /// <param name="syncKey"></param>
         /// <returns></returns>
-        public MFileCollection LoadMFiles<T>(string connectionStr, string initialCatalog, string dataSource, bool integratedSecurity, string userID, string password, ContentType path, string syncKey) where T : TaskBase
+        public MFileCollection LoadMFiles<T>(string connectionStr, string initialCatalog, string dataSource, bool integratedSecurity, string userID, string password, ContentType contentType, string syncKey) where T : TaskBase
         {
             string fileName = string.Empty;
 
@@ -265,7 +265,7 @@ namespace Telerik.Oslo.MigrationTool.MFramework.OsloSDK
                 {
                     if (TaskManager<T>.IsReady(syncKey))
                     {
-                        fileName = string.Format("{0}{1}{2}{3}", AppDomain.CurrentDomain.BaseDirectory, "Temp\\", path == ContentType.Source ? "Source\\" : "Destination\\", row[2].ToString());
+                        fileName = string.Format("{0}{1}{2}{3}", AppDomain.CurrentDomain.BaseDirectory, "Temp\\", contentType == ContentType.Source ? "Source\\" : "Destination\\", row[2].ToString());
 
                         if (ExtractM(row[1].ToString(), row[2].ToString(), fileName + ".mx", initialCatalog, dataSource, integratedSecurity, userID, password))
                         {
@@ -342,17 +342,17 @@ namespace Telerik.Oslo.MigrationTool.MFramework.OsloSDK
             if (moduleCollection.Count > 0)
             {
                 //for each module name
-                for (var length = 0; length < moduleCollection.Count; length++)
+                for (var moduleIndex = 0; moduleIndex < moduleCollection.Count; moduleIndex++)
                 {
                     //Get members (for m data sources) or schemas ( for m repositories)
-                    var members = moduleCollection[length].Members.ToList();
+                    var members = moduleCollection[moduleIndex].Members.ToList();
                     
                     //a new m module for each module declaration
-                    MModule module = new MModule(moduleCollection[length].Name.Value, typeof(OsloBase.Core.MModule), mfile);
+                    MModule module = new MModule(moduleCollection[moduleIndex].Name.Value, typeof(OsloBase.Core.MModule), mfile);
 
                     //loading the m module source
-                    module.Content = GenerateMSourceCode(moduleCollection[length]);
-                    module.OriginalContent = GenerateOriginalSource(moduleCollection[length]);
+                    module.Content = GenerateMSourceCode(moduleCollection[moduleIndex]);
+                    module.OriginalContent = GenerateOriginalSource(moduleCollection[moduleIndex]);
 
 
                     //check to see if the module has any members
@@ -362,7 +362,7 @@ namespace Telerik.Oslo.MigrationTool.MFramework.OsloSDK
                         for (var i = 0; i < members.Count; i++)
                         {
                             //get the member instance
-                            IModuleMember member = moduleCollection[length].Members.ToList()[i];
+                            IModuleMember member = moduleCollection[moduleIndex].Members.ToList()[i];
 
                             //if the member is a TypeDeclaration
                             if (member.GetType().Equals(typeof(TypeDeclaration)))
@@ -453,7 +453,6 @@ namespace Telerik.Oslo.MigrationTool.MFramework.OsloSDK
         public MModule ToMModule(ModuleDeclaration imoduleDeclaration, MFile mfile)
         {
             string name = imoduleDeclaration.Name.Value;
-            Type type = imoduleDeclaration.GetType();
 
             return new MModule(name, typeof(MModule), mfile);
         }
@@ -481,8 +480,7 @@ namespace Telerik.Oslo.MigrationTool.MFramework.OsloSDK
         /// <returns></returns>
         public string PrepareInitialMCode(string code)
         {
-            code = code.ToString().Replace("\r", string.Empty).Replace(") ", " ").Replace(": ({", "{").Replace(" {", "\n{");
-            code = string.Format("{0}", code);
+            code = code.Replace("\r", string.Empty).Replace(") ", " ").Replace(": ({", "{").Replace(" {", "\n{");
             return code;
         }
 
@@ -499,10 +497,10 @@ namespace Telerik.Oslo.MigrationTool.MFramework.OsloSDK
             {
                 for (int j = 0; j < dataSource.Children[i].Children.Count; j++)
                 {
-                    MModule mModule = (MModule)(((MFile)dataSource.Children[i]).Children[j]);
+                    MModule mModule = (MModule)dataSource.Children[i].Children[j];
 
                     //take mblocks which are related only with a type declaretion based on the TypeDeclaration tipe
-                    var enumresult = mModule.Children.Where(block => (block.Status == filterStatus && ((MBlock)block).Type.Equals(typeof(TypeDeclaration)))).Select(block => (MBlock)block);
+                    var enumresult = mModule.Children.Where(block => (block.Status == filterStatus && block.Type.Equals(typeof(TypeDeclaration)))).Select(block => (MBlock)block);
                     for (int m = 0; m < enumresult.ToList().Count; m++)
                     {
                         mblocks.Add(enumresult.ToList()[m]);

@@ -214,7 +214,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergeItemsSelector
                         Directory.CreateDirectory(workingPath);
                         for (int i = 0; i < selectedFiles.Count; i++)
                         {
-                            if (!MFileCollectionHandler.ComplieMFile<Telerik.Oslo.MigrationTool.Common.SynchronizationManager.Task>(instance, taskName, selectedFiles[i].Remove(0, selectedFiles[i].LastIndexOf("\\")).Replace("\\", ""),
+                            if (!MFileCollectionHandler.CompileMFile<Telerik.Oslo.MigrationTool.Common.SynchronizationManager.Task>(instance, taskName, selectedFiles[i].Remove(0, selectedFiles[i].LastIndexOf("\\")).Replace("\\", ""),
                                 AppDomain.CurrentDomain.BaseDirectory + "Temp\\" + selectedFiles[i] + ".m",
                                 "TSql10", "image", workingPath)) return;
                         }
@@ -228,7 +228,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergeItemsSelector
                             {
                                 if (!MFileCollectionHandler.InstallImageToRepository<Telerik.Oslo.MigrationTool.Common.SynchronizationManager.Task>(
                                     instance, taskName, filesPath[i], repository,
-                                i == 0 ? true : false, true)) return;
+                                i == 0, true)) return;
                             }
                         }
                         MessageBox.Show("Process completed successfully", "Merging", MessageBoxButton.OK, MessageBoxImage.Information);
