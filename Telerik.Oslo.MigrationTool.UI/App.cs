@@ -24,22 +24,22 @@ namespace Telerik.Oslo.MigrationTool.UI
         public void Current_Startup(object sender, StartupEventArgs e)
         {
             //Initialize Project Directory
-            string settingsProjectDD = AppDomain.CurrentDomain.BaseDirectory + "Projects";
+            string projectsFolder = AppDomain.CurrentDomain.BaseDirectory + "Projects";
 
             // One Temp subfolder per ContentType is made under the base directory, and
             // CreateDirectory also creates the Temp parent.
-            string settingsTempDD = AppDomain.CurrentDomain.BaseDirectory + "Temp\\" + ContentType.Source.ToString();
+            string tempFolder = AppDomain.CurrentDomain.BaseDirectory + "Temp\\" + ContentType.Source.ToString();
 
-            if (!System.IO.Directory.Exists(settingsTempDD))
+            if (!System.IO.Directory.Exists(tempFolder))
             {
-                System.IO.Directory.CreateDirectory(settingsTempDD);
+                System.IO.Directory.CreateDirectory(tempFolder);
             }
 
-            settingsTempDD = AppDomain.CurrentDomain.BaseDirectory + "Temp\\" + ContentType.Destination.ToString();
+            tempFolder = AppDomain.CurrentDomain.BaseDirectory + "Temp\\" + ContentType.Destination.ToString();
 
-            if (!System.IO.Directory.Exists(settingsTempDD))
+            if (!System.IO.Directory.Exists(tempFolder))
             {
-                System.IO.Directory.CreateDirectory(settingsTempDD);
+                System.IO.Directory.CreateDirectory(tempFolder);
             }
 
 
@@ -50,12 +50,12 @@ namespace Telerik.Oslo.MigrationTool.UI
 
                 // The Projects folder under the base directory is created and saved as the setting
                 // only when the configured project path does not exist.
-                if (!System.IO.Directory.Exists(settingsProjectDD))
+                if (!System.IO.Directory.Exists(projectsFolder))
                 {
-                    System.IO.Directory.CreateDirectory(settingsProjectDD);
+                    System.IO.Directory.CreateDirectory(projectsFolder);
                 }
 
-                global::Telerik.Oslo.MigrationTool.UI.Properties.Settings.Default.App_ProjectStartupPath = settingsProjectDD;
+                global::Telerik.Oslo.MigrationTool.UI.Properties.Settings.Default.App_ProjectStartupPath = projectsFolder;
 
             }
 

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Telerik.Oslo.MigrationTool.Common.SynchronizationManager;
-using Telerik.Oslo.MigrationTool.UI.Masters;
 using Telerik.Oslo.MigrationTool.UI.Properties;
 
 namespace Telerik.Oslo.MigrationTool.UI.Masters

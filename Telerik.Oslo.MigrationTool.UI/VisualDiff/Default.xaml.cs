@@ -62,7 +62,7 @@ namespace Telerik.Oslo.MigrationTool.UI.VisualDiff
 
             Source = source;
             Destination = destination;
-            this.ResetStatusCouner();
+            this.ResetStatusCounter();
             if (Source != null)
             {
                 ReadAndFillData(Source, MemberVisualType.Source);
@@ -97,41 +97,41 @@ namespace Telerik.Oslo.MigrationTool.UI.VisualDiff
                 counter = this.stackPanelDestinationCounter;
             }
 
-            var visibleToolts = mmember.Children;
-            for (int i = 0; i < visibleToolts.Count; i++)
+            var lines = mmember.Children;
+            for (int i = 0; i < lines.Count; i++)
             {
-                var visibleToolt = (TextBlock)view.Children[i];
-                var visibleToolt_counter = (TextBlock)counter.Children[i];
+                var lineText = (TextBlock)view.Children[i];
+                var lineNumberText = (TextBlock)counter.Children[i];
 
-                if (visibleToolts[i].Status == MStatus.None || visibleToolts[i].Status == MStatus.Identical)
+                if (lines[i].Status == MStatus.None || lines[i].Status == MStatus.Identical)
                 {
-                    visibleToolt.Foreground = new SolidColorBrush(IdealColor);
-                    visibleToolt_counter.Foreground = new SolidColorBrush(IdealColor);
-                    visibleToolt_counter.Background = new SolidColorBrush(Colors.White);
+                    lineText.Foreground = new SolidColorBrush(IdealColor);
+                    lineNumberText.Foreground = new SolidColorBrush(IdealColor);
+                    lineNumberText.Background = new SolidColorBrush(Colors.White);
 
                     IdealLines += 1;
                 }
-                else if (visibleToolts[i].Status == MStatus.Inserted)
+                else if (lines[i].Status == MStatus.Inserted)
                 {
-                    visibleToolt.Foreground = new SolidColorBrush(InsertedColor);
-                    visibleToolt_counter.Foreground = new SolidColorBrush(InsertedColor);
-                    visibleToolt_counter.Background = new SolidColorBrush(Colors.White);
+                    lineText.Foreground = new SolidColorBrush(InsertedColor);
+                    lineNumberText.Foreground = new SolidColorBrush(InsertedColor);
+                    lineNumberText.Background = new SolidColorBrush(Colors.White);
 
                     InsertedLines += 1;
                 }
-                else if (visibleToolts[i].Status == MStatus.Deleted)
+                else if (lines[i].Status == MStatus.Deleted)
                 {
-                    visibleToolt.Foreground = new SolidColorBrush(DeletedColor);
-                    visibleToolt_counter.Foreground = new SolidColorBrush(DeletedColor);
-                    visibleToolt_counter.Background = new SolidColorBrush(Colors.White);
+                    lineText.Foreground = new SolidColorBrush(DeletedColor);
+                    lineNumberText.Foreground = new SolidColorBrush(DeletedColor);
+                    lineNumberText.Background = new SolidColorBrush(Colors.White);
 
                     DeletedLines += 1;
                 }
-                else  if (visibleToolts[i].Status == MStatus.Changed)
+                else  if (lines[i].Status == MStatus.Changed)
                 {
-                    visibleToolt.Foreground = new SolidColorBrush(ChangedColor);
-                    visibleToolt_counter.Foreground = new SolidColorBrush(ChangedColor);
-                    visibleToolt_counter.Background = new SolidColorBrush(Colors.White);
+                    lineText.Foreground = new SolidColorBrush(ChangedColor);
+                    lineNumberText.Foreground = new SolidColorBrush(ChangedColor);
+                    lineNumberText.Background = new SolidColorBrush(Colors.White);
                     ChangedLines += 1;
                 }
 
@@ -165,26 +165,26 @@ namespace Telerik.Oslo.MigrationTool.UI.VisualDiff
             if (mmember == null)
                 return;
 
-            var visibleToolts = mmember.Children;
-            for (int i = 0; i < visibleToolts.Count; i++)
+            var lines = mmember.Children;
+            for (int i = 0; i < lines.Count; i++)
             {
-                TextBlock textBlock1 = new TextBlock();
+                TextBlock lineText = new TextBlock();
 
-                var visibleToolt = (MLine)visibleToolts[i];
-                textBlock1.Text = visibleToolt.Content;
-                textBlock1.Foreground = new SolidColorBrush(Colors.Black);
+                var line = (MLine)lines[i];
+                lineText.Text = line.Content;
+                lineText.Foreground = new SolidColorBrush(Colors.Black);
 
-                TextBlock textBlock2 = new TextBlock();
-                textBlock2.Text = Convert.ToString(visibleToolt.ID);
-                textBlock2.Foreground = new SolidColorBrush(Colors.Black);
+                TextBlock lineNumberText = new TextBlock();
+                lineNumberText.Text = Convert.ToString(line.ID);
+                lineNumberText.Foreground = new SolidColorBrush(Colors.Black);
 
-                view.Children.Add(textBlock1);
-                counter.Children.Add(textBlock2);
+                view.Children.Add(lineText);
+                counter.Children.Add(lineNumberText);
             }
 
         }
 
-        internal void ResetStatusCouner()
+        internal void ResetStatusCounter()
         {
             IdealLines = 0;
             InsertedLines = 0;

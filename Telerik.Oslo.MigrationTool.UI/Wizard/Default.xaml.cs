@@ -9,7 +9,6 @@ using System.Windows.Threading;
 using Telerik.Windows.Controls;
 using Telerik.Oslo.MigrationTool.Common;
 using Telerik.Oslo.MigrationTool.MFramework.OsloSDK;
-using MOsloFramework = Telerik.Oslo.MigrationTool.MFramework;
 
 namespace Telerik.Oslo.MigrationTool.UI.Wizard
 {
@@ -28,11 +27,11 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard
             set { mprojectCollection = value; }
         }
 
-        string at;
+        string projectsPath;
         public String ProjectsPath
         {
-            get { return at; }
-            set { at = value; }
+            get { return projectsPath; }
+            set { projectsPath = value; }
         }
 
         #endregion

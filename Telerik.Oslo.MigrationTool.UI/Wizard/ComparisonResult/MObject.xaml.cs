@@ -36,13 +36,13 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.ComparisonResult {
         /// </summary>
         /// <param name="project">Current project</param>
         /// <param name="sourceStatusFilter">Source MStatus filter </param>
-        /// <param name="destinationStatusFilter">Destiantion MStatus filter</param>
+        /// <param name="destinationStatusFilter">Destination MStatus filter</param>
         public MObject( MProject project, MStatus sourceStatusFilter, MStatus destinationStatusFilter) {
             InitializeComponent();
 
             Project = project;
             SourceStatusFilter = sourceStatusFilter;
-            DestiantionStatusFilter = destinationStatusFilter;
+            DestinationStatusFilter = destinationStatusFilter;
 
 
             // Called before BindMObjectGrids, so the comparison has already run on both sides when
@@ -51,7 +51,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.ComparisonResult {
 
             // Columns are added before ItemsSource is set; Columns.Add appends, so calling this a
             // second time would give duplicate columns.
-            InitializeGirdColumns();
+            InitializeGridColumns();
             BindMObjectGrids();
 
             // BindVisualDiff later casts the frame's Content back to this type, so this control
@@ -88,7 +88,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.ComparisonResult {
         /// <summary>
         /// Destination MStatus filter
         /// </summary>
-        public MStatus DestiantionStatusFilter {
+        public MStatus DestinationStatusFilter {
             get { return _destinationStatusFilter; }
             set { _destinationStatusFilter = value; }
         }
@@ -103,15 +103,15 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.ComparisonResult {
             // Source Grid
             var sourceData = mWrapper.GetMBlocks(this.Project.Source, SourceStatusFilter);
             radGridViewSource.ItemsSource = sourceData;
-            // Destiantion Grid
-            var destiantionData = mWrapper.GetMBlocks(this.Project.Destination, DestiantionStatusFilter);
-            radGridViewDestination.ItemsSource = destiantionData;
+            // Destination Grid
+            var destinationData = mWrapper.GetMBlocks(this.Project.Destination, DestinationStatusFilter);
+            radGridViewDestination.ItemsSource = destinationData;
         }
 
         /// <summary>
         /// Initialize the grid columns
         /// </summary>
-        private void InitializeGirdColumns() {
+        private void InitializeGridColumns() {
             // Create grid columns for source
             radGridViewSource.Columns.Add(GridViewHelper.CreateColumn(typeof(string), Properties.Resources.Name, "{0}", Properties.Resources.Name, true));
 
@@ -132,11 +132,11 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.ComparisonResult {
         /// <summary>
         /// Read and fill the visual diff data
         /// </summary>
-        private void BindVisualDiff(MBlock sourceMember, MBlock destiantionMember) {
+        private void BindVisualDiff(MBlock sourceMember, MBlock destinationMember) {
             var visualDiff = (Telerik.Oslo.MigrationTool.UI.VisualDiff.Default)frameVisualDiffHolder.Content;
 
             // Called once before either side is filled, not between the two sides.
-            visualDiff.ResetStatusCouner();
+            visualDiff.ResetStatusCounter();
 
             // Bind source member info
             visualDiff.ReadAndFillData(sourceMember, Telerik.Oslo.MigrationTool.UI.VisualDiff.Default.MemberVisualType.Source);
@@ -144,9 +144,9 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.ComparisonResult {
             // MemberVisualType to say which side the block belongs to.
             visualDiff.ViewDiff(sourceMember, Telerik.Oslo.MigrationTool.UI.VisualDiff.Default.MemberVisualType.Source);
 
-            // Bind destiantion member info
-            visualDiff.ReadAndFillData(destiantionMember, Telerik.Oslo.MigrationTool.UI.VisualDiff.Default.MemberVisualType.Destination);
-            visualDiff.ViewDiff(destiantionMember, Telerik.Oslo.MigrationTool.UI.VisualDiff.Default.MemberVisualType.Destination);
+            // Bind destination member info
+            visualDiff.ReadAndFillData(destinationMember, Telerik.Oslo.MigrationTool.UI.VisualDiff.Default.MemberVisualType.Destination);
+            visualDiff.ViewDiff(destinationMember, Telerik.Oslo.MigrationTool.UI.VisualDiff.Default.MemberVisualType.Destination);
         }
 
         /// <summary>
@@ -163,13 +163,13 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.ComparisonResult {
                 // equal Name and equal Type is taken, and null comes back when none matches. For
                 // example, a source block named Order finds the first destination row named Order
                 // of the same Type.
-                var destiantionMember =
+                var destinationMember =
                     radGridViewDestination.Items.Cast<MBlock>()
                         .Where(p => p.Name.Equals(sourceMember.Name) && p.Type.Equals(sourceMember.Type))
                         .FirstOrDefault();
 
-                // destiantionMember may be null here and is passed on unchanged.
-                BindVisualDiff(sourceMember, destiantionMember);
+                // destinationMember may be null here and is passed on unchanged.
+                BindVisualDiff(sourceMember, destinationMember);
             }
         }
         /// <summary>
@@ -179,18 +179,18 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.ComparisonResult {
             // selected item in grid
             if (radGridViewDestination.SelectedItem != null) {
                 // This handler mirrors the source handler with the roles swapped.
-                var destiantionMember = (MBlock)radGridViewDestination.SelectedItem;
+                var destinationMember = (MBlock)radGridViewDestination.SelectedItem;
                 
                 // The same first-match-or-null rule applies, this time over the source grid's
                 // Items.
                 var sourceMember =
                     radGridViewSource.Items.Cast<MBlock>()
-                        .Where(p => p.Name.Equals(destiantionMember.Name) && p.Type.Equals(destiantionMember.Type))
+                        .Where(p => p.Name.Equals(destinationMember.Name) && p.Type.Equals(destinationMember.Type))
                         .FirstOrDefault();
 
                 // The pair is still passed in source-then-destination order, and sourceMember may
                 // be null.
-                BindVisualDiff(sourceMember, destiantionMember);
+                BindVisualDiff(sourceMember, destinationMember);
             }
         }
     }

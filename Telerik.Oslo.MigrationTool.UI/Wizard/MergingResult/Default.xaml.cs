@@ -26,7 +26,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergingResult
         List<string> destDiff = new List<string>();
         #endregion
 
-        #region Constrctor
+        #region Constructor
         /// <summary>
         /// Initializes a new instance of the <see cref="Default"/> class.
         /// </summary>
@@ -266,12 +266,12 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergingResult
 
         private List<MergeItemHolder> CompleteEmptySlots(List<MergeItemHolder> lstItems, string content)
         {
-            List<MergeItemHolder> lstItems1 = new List<MergeItemHolder>();
+            List<MergeItemHolder> completedItems = new List<MergeItemHolder>();
             if (lstItems.Count > 0)
             {
                 if (lstItems[0].From != 0)
                 {
-                    lstItems1.Add(new MergeItemHolder  {
+                    completedItems.Add(new MergeItemHolder  {
                         From = 0, 
                         Length = lstItems[0].From,
                         State = MStatus.Identical});
@@ -279,7 +279,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergingResult
 
                 for (int i = 0; i < lstItems.Count; i++)
                 {
-                    lstItems1.Add(new MergeItemHolder 
+                    completedItems.Add(new MergeItemHolder 
                     { 
                         From = lstItems[i].From, 
                         Length = lstItems[i].Length, 
@@ -292,7 +292,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergingResult
                         {
                             if (lstItems[i + 1].From > lstItems[i].From + lstItems[i].Length)
                             {
-                                lstItems1.Add(new MergeItemHolder
+                                completedItems.Add(new MergeItemHolder
                                 {
                                     From = lstItems[i].From + lstItems[i].Length,
                                     Length = lstItems[i + 1].From - (lstItems[i].From + lstItems[i].Length),
@@ -301,7 +301,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergingResult
                             }
                         }
                         else {
-                            lstItems1.Add(new MergeItemHolder
+                            completedItems.Add(new MergeItemHolder
                             {
                                 From = lstItems[i].From + lstItems[i].Length,
                                 Length = content.Length - (lstItems[i].From + lstItems[i].Length),
@@ -311,7 +311,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.MergingResult
                     }
                 }
             }
-            return lstItems1;
+            return completedItems;
         }
         #endregion
 

@@ -27,11 +27,11 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.Project
             DataSourcePicker sourcePicker = new DataSourcePicker(FolderPath, currentMProject, Properties.Resources.Source, Properties.Resources.Source);
             sourcePicker.comboBoxDataSourceType.SelectionChanged += ChildComboBox_SelectionChanged;
 
-            DataSourcePicker destinaitonPicker = new DataSourcePicker(FolderPath, currentMProject, Properties.Resources.Destination, Properties.Resources.Destination);
-            destinaitonPicker.comboBoxDataSourceType.SelectionChanged += ChildComboBox_SelectionChanged;
+            DataSourcePicker destinationPicker = new DataSourcePicker(FolderPath, currentMProject, Properties.Resources.Destination, Properties.Resources.Destination);
+            destinationPicker.comboBoxDataSourceType.SelectionChanged += ChildComboBox_SelectionChanged;
 
             frameSource.Content = sourcePicker;
-            frameDestination.Content = destinaitonPicker;
+            frameDestination.Content = destinationPicker;
 
             ((Master)System.Windows.Application.Current.Windows[0]).buttonBack.Visibility = System.Windows.Visibility.Visible;
         }
@@ -49,9 +49,9 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.Project
             sourcePicker.comboBoxDataSourceType.SelectionChanged += ChildComboBox_SelectionChanged;
             frameSource.Content = sourcePicker;
 
-            DataSourcePicker destinaitonPicker = new DataSourcePicker(FolderPath, mproject.Destination, Properties.Resources.Destination, Properties.Resources.Destination);
-            destinaitonPicker.comboBoxDataSourceType.SelectionChanged += ChildComboBox_SelectionChanged;
-            frameDestination.Content = destinaitonPicker;
+            DataSourcePicker destinationPicker = new DataSourcePicker(FolderPath, mproject.Destination, Properties.Resources.Destination, Properties.Resources.Destination);
+            destinationPicker.comboBoxDataSourceType.SelectionChanged += ChildComboBox_SelectionChanged;
+            frameDestination.Content = destinationPicker;
 
             ((Master)System.Windows.Application.Current.Windows[0]).buttonBack.Visibility = System.Windows.Visibility.Visible;
         }

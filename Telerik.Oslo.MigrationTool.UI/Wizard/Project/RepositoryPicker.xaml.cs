@@ -60,7 +60,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.Project
             Key = key;
             //Set Cancel Control
             SetCancelControl();
-            //ControlEvnet Handler
+            //Control Event Handler
             SetControlsEventHandlers();
 
             // The server name, credentials and catalog shown below are read from this repository's
@@ -116,7 +116,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.Project
             Project = project;
             ParentControl = parentControl;
             ControlType = type;
-            //ControlEvnet Handler
+            //Control Event Handler
             SetControlsEventHandlers();
         }
 
@@ -287,7 +287,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.Project
         /// Clears both credential boxes and enables or disables them together. The null checks let
         /// it run even if a named control is not yet assigned.
         /// </summary>
-        private void SetCredintialsControls(bool value)
+        private void SetCredentialsControls(bool value)
         {
             if (txtUserName != null)
             {
@@ -318,26 +318,26 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.Project
             //clear comboBox items
             cbDBName.Items.Clear();
 
-            string[] dbarr = null;
+            string[] databaseNames = null;
 
             if (rbWndsAuthentication.IsChecked.Value)
             {
                 // The Windows form lower-cases the server name and the SQL form does not; both
                 // trim it.
-                dbarr = IOHandler.GetDBs(String.Format("Integrated Security=SSPI;Data Source={0}", string.IsNullOrEmpty(txtServerName.Text) ? string.Empty : txtServerName.Text.Trim().ToLower()), IgnoredDBsHandler.DBCollection.ToList());
+                databaseNames = IOHandler.GetDBs(String.Format("Integrated Security=SSPI;Data Source={0}", string.IsNullOrEmpty(txtServerName.Text) ? string.Empty : txtServerName.Text.Trim().ToLower()), IgnoredDBsHandler.DBCollection.ToList());
             }
             else if (rbSQLAuthentication.IsChecked.Value)
             {
-                dbarr = IOHandler.GetDBs(String.Format("Password={0};Persist Security Info=True;User ID={1};Data Source={2}",
+                databaseNames = IOHandler.GetDBs(String.Format("Password={0};Persist Security Info=True;User ID={1};Data Source={2}",
                                              string.IsNullOrEmpty(txtPassword.Password.Trim()) ? string.Empty : txtPassword.Password.Trim(),
                                              string.IsNullOrEmpty(txtUserName.Text) ? string.Empty : txtUserName.Text.Trim(),
                                              string.IsNullOrEmpty(txtServerName.Text) ? string.Empty : txtServerName.Text.Trim()), IgnoredDBsHandler.DBCollection.ToList());
             }
 
 
-            for (int i = 0; i < dbarr.Length; i++)
+            for (int i = 0; i < databaseNames.Length; i++)
             {
-                cbDBName.Items.Add(dbarr[i]);
+                cbDBName.Items.Add(databaseNames[i]);
             }
            
         }
@@ -394,10 +394,10 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.Project
             var result = TestConnection(Repository.ConnectionString);
 
 
-            string sender1 = ((Button)e.Source).CommandParameter.ToString();
+            string commandParameter = ((Button)e.Source).CommandParameter.ToString();
             #region Switch1
 
-            switch (sender1)
+            switch (commandParameter)
             {
                 case "Test":
                     {  
@@ -464,7 +464,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.Project
                                                              {
                                                                  DataSource = new MDataSource(
                                                                      Repository.InitialCatalog,
-                                                                     Repository.ConnectionString, mfiles, ControlType,(MProject) Project);
+                                                                     Repository.ConnectionString, mfiles, ControlType, Project);
 
                                                                  ((DataSourcePicker) (ParentControl)).DataSource = DataSource;
                                                              }
@@ -544,13 +544,13 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.Project
                 {
                     case "Windows":
                         {
-                            SetCredintialsControls(false);
+                            SetCredentialsControls(false);
                         }
                         break;
 
                     case "SQL":
                         {
-                            SetCredintialsControls(true);
+                            SetCredentialsControls(true);
                         }
                         break;
                 }
