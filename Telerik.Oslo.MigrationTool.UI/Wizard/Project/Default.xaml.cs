@@ -115,7 +115,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.Project
             Source = ((DataSourcePicker)frameSource.Content).DataSource;
             Destination = ((DataSourcePicker)frameDestination.Content).DataSource;
 
-            if (!CheckIFDataSourceIsNull(Source) || !CheckIFDataSourceIsNull(Destination))
+            if (!CheckIfDataSourceIsFilled(Source) || !CheckIfDataSourceIsFilled(Destination))
             {
                 return false;
             }
@@ -146,7 +146,7 @@ namespace Telerik.Oslo.MigrationTool.UI.Wizard.Project
             }
         }
 
-        private bool CheckIFDataSourceIsNull(MDataSource dataSource)
+        private bool CheckIfDataSourceIsFilled(MDataSource dataSource)
         {
             if (dataSource != null && !string.IsNullOrEmpty(dataSource.SourcePath))
             {
