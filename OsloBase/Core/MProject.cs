@@ -216,7 +216,6 @@ namespace OsloBase.Core
             using (StreamWriter SW = File.CreateText(this.FileName))
             {
                 SW.Write(ToXml(this));
-                SW.Close();
             }
         }
 
@@ -229,7 +228,6 @@ namespace OsloBase.Core
             using (StreamWriter SW = File.CreateText(fileName))
             {
                 SW.Write(ToXml(this));
-                SW.Close();
             }
         }
 

@@ -169,14 +169,7 @@ namespace Telerik.Oslo.MigrationTool.MFramework.OsloSDK
         {
             if (!string.IsNullOrEmpty(schemafilePath))
             {
-                try
-                {
-                    return GetM(schemafilePath, schema);
-                }
-                catch
-                {
-                    throw;
-                }
+                return GetM(schemafilePath, schema);
             }
             return string.Empty;
         }
